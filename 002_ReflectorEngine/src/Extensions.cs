@@ -574,7 +574,7 @@ namespace Reflector_Engine
 			// Files are listed from disk, but Content.Load takes the name without an extension.
 			// Files that differ only by extension therefore map to one key, and only the first is
 			// loaded.
-			DirectoryInfo directory = new DirectoryInfo(Content.RootDirectory + "\\" + folder);
+			DirectoryInfo directory = new DirectoryInfo(Content.RootDirectory + "/" + folder);
 
 			if (!directory.Exists)
 				throw new DirectoryNotFoundException();
