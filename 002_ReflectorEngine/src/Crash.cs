@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -14,10 +16,15 @@ namespace Reflector_Engine
         private SpriteBatch spriteBatch;
         private SpriteFont font;
         private Exception exception;
+        private string text;
 
         public Crash(Exception exception)
         {
             this.exception = exception;
+
+            // MonoGame deletes a disposed game's GL context only in the next game's loop, after
+            // that game has closed its display, which crashes Mesa: the crashed game's are dropped.
+            ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
@@ -28,6 +35,18 @@ namespace Reflector_Engine
         {
             spriteBatch = new SpriteBatch(GraphicsDevice);
             font = Content.Load<SpriteFont>("Fonts/Font");
+
+            // The type, message and stack of the exception, broken into lines that fit the window
+            text = "";
+            float width = 0;
+            foreach (char c in exception.ToString())
+            {
+                float charWidth = c == '\n' ? 0 : font.MeasureString(c.ToString()).X;
+                if (c == '\n') width = 0;
+                else if (width + charWidth > GraphicsDevice.Viewport.Width - 64) { text += '\n'; width = 0; }
+                text += c;
+                width += charWidth;
+            }
         }
 
         protected override void Update(GameTime gameTime)
@@ -38,10 +57,9 @@ namespace Reflector_Engine
 
         protected override void Draw(GameTime gameTime)
         {
-            // The type, message and stack of the exception
             GraphicsDevice.Clear(new Color(8, 8, 8));
             spriteBatch.Begin();
-            spriteBatch.DrawString(font, exception.ToString(), new Vector2(32, 32), Color.White);
+            spriteBatch.DrawString(font, text, new Vector2(32, 32), Color.White);
             spriteBatch.End();
             base.Draw(gameTime);
         }
