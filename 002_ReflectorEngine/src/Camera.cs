@@ -153,9 +153,8 @@ namespace Reflector_Engine
         }
         public static void ResetWorldRectangle()
         {
-            // The viewport returns to the unzoomed window size while currentZoom keeps its value,
-            // so the two no longer match until Zoom is called again.
-            viewPortSize = new Vector2(originalWidth, originalHeight);
+            // The viewport covers the window size divided by the current zoom, as Zoom sets it.
+            viewPortSize = new Vector2((float)Math.Ceiling(originalWidth / currentZoom), (float)Math.Ceiling(originalHeight / currentZoom));
             // The world rectangle always starts at the origin and takes the map's pixel size,
             // which is what editor clamping uses as its bounds.
             Camera.WorldRectangle = new Rectangle(0,0, Map.PixelWidth, Map.PixelHeight);

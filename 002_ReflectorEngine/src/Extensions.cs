@@ -352,9 +352,9 @@ namespace Reflector_Engine
 		#region byte
 		public static byte MakeMultipleOf(this byte number, byte multiple)
 		{
-			// This adds the remainder to the number rather than rounding up to a multiple: 10 with
-			// multiple 4 gives 12, but 9 gives 10. A multiple of 0 returns the number unchanged.
-			return (multiple != 0) ? (byte)(number + number % multiple) : number;
+			// Rounds up to the next multiple: 9 with multiple 4 gives 12, and 8 stays 8. A multiple
+			// of 0 returns the number unchanged.
+			return (multiple != 0) ? (byte)(number + (multiple - number % multiple) % multiple) : number;
 		}
 
 		public static bool Between(this byte number, byte rangeOne, byte rangeTwo)
@@ -367,7 +367,7 @@ namespace Reflector_Engine
 		#region sbyte
 		public static sbyte MakeMultipleOf(this sbyte number, sbyte multiple)
 		{
-			return (multiple != 0) ? (sbyte)(number + number % multiple) : number;
+			return (multiple != 0) ? (sbyte)(number + (multiple - number % multiple) % multiple) : number;
 		}
 
 		public static bool Between(this sbyte number, sbyte rangeOne, sbyte rangeTwo)
@@ -378,7 +378,7 @@ namespace Reflector_Engine
 		#region short
 		public static short MakeMultipleOf(this short number, short multiple)
 		{
-			return (multiple != 0) ? (short)(number + number % multiple) : number;
+			return (multiple != 0) ? (short)(number + (multiple - number % multiple) % multiple) : number;
 		}
 
 		public static bool Between(this short number, short rangeOne, short rangeTwo)
@@ -389,7 +389,7 @@ namespace Reflector_Engine
 		#region ushort
 		public static ushort MakeMultipleOf(this ushort number, ushort multiple)
 		{
-			return (multiple != 0) ? (ushort)(number + number % multiple) : number;
+			return (multiple != 0) ? (ushort)(number + (multiple - number % multiple) % multiple) : number;
 		}
 
 		public static bool Between(this ushort number, ushort rangeOne, ushort rangeTwo)
@@ -400,7 +400,7 @@ namespace Reflector_Engine
 		#region int
 		public static int MakeMultipleOf(this int number, int multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this int number, int rangeOne, int rangeTwo)
@@ -411,7 +411,7 @@ namespace Reflector_Engine
 		#region uint
 		public static uint MakeMultipleOf(this uint number, uint multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this uint number, uint rangeOne, uint rangeTwo)
@@ -422,7 +422,7 @@ namespace Reflector_Engine
 		#region long
 		public static long MakeMultipleOf(this long number, long multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this long number, long rangeOne, long rangeTwo)
@@ -433,7 +433,7 @@ namespace Reflector_Engine
 		#region ulong
 		public static ulong MakeMultipleOf(this ulong number, ulong multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this ulong number, ulong rangeOne, ulong rangeTwo)
@@ -444,7 +444,7 @@ namespace Reflector_Engine
 		#region float
 		public static float MakeMultipleOf(this float number, float multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this float number, float rangeOne, float rangeTwo)
@@ -455,7 +455,7 @@ namespace Reflector_Engine
 		#region double
 		public static double MakeMultipleOf(this double number, double multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this double number, double rangeOne, double rangeTwo)
@@ -466,7 +466,7 @@ namespace Reflector_Engine
 		#region decimal
 		public static decimal MakeMultipleOf(this decimal number, decimal multiple)
 		{
-			return (multiple != 0) ? number + number % multiple : number;
+			return (multiple != 0) ? number + (multiple - number % multiple) % multiple : number;
 		}
 
 		public static bool Between(this decimal number, decimal rangeOne, decimal rangeTwo)

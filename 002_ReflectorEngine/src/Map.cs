@@ -78,8 +78,8 @@ namespace Reflector_Engine
         public static bool CellIsPassable(float cellX, float cellY) { return CellIsPassable((int)cellX, (int)cellY); }
         public static bool CellIsPassable(Point cell) { return CellIsPassable(cell.X, cell.Y); }
         public static bool CellIsPassable(Vector2 cell) { return CellIsPassable(cell.X, cell.Y); }
-        public static bool CellIsPassableByPixel(Point location) { return CellIsPassable(location); }
-        public static bool CellIsPassableByPixel(Vector2 location) { return CellIsPassable(location); }
+        public static bool CellIsPassableByPixel(Point location) { return CellIsPassable(GetCellPointByPixel(location)); }
+        public static bool CellIsPassableByPixel(Vector2 location) { return CellIsPassable(GetCellPointByPixel(location)); }
 
         public static string CellCodeValue(int cellX, int cellY) { return GetMapSquareAtCell(cellX, cellY) == null ? "" : GetMapSquareAtCell(cellX, cellY).CodeValue; }
         public static string CellCodeValue(float cellX, float cellY) { return CellCodeValue((int)cellX, (int)cellY); }
