@@ -63,7 +63,7 @@ namespace Reflector_Engine
         public void Draw(SpriteBatch spriteBatch)
         {
             // A column per colour, just in front of the reflectors
-            spriteBatch.Draw(Sys.Game["Ball"], Camera.WorldToScreen(Map.CellWorldRectangle(tile)), new Rectangle((int)gameColor * 16, 0, 16, 16), Color.White, 0.88f);
+            spriteBatch.Draw(Sys.Game["Ball"], Map.CellScreenRectangle(tile), new Rectangle((int)gameColor * 16, 0, 16, 16), Color.White, 0.88f);
         }
     }
 }
