@@ -204,6 +204,16 @@ namespace Reflector.Tests
         }
 
         [Fact]
+        public void AForwardPlayAfterABackwardsPlayRunsForwards()
+        {
+            Animation animation = new Animation(null, 16, 16, 0, 0, 4);
+            animation.Play(true);
+            Frames(animation, 1);
+            animation.Play();
+            Assert.Equal(new[] { 1, 2, 3, 0, 1 }, Frames(animation, 5));
+        }
+
+        [Fact]
         public void AReflectorTurnsRoundTheFourRotations()
         {
             Sys.Game = new Dictionary<string, Texture2D> { { "Reflector", null } };

@@ -231,11 +231,11 @@ namespace Reflector
                     XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                     SaveGameData data = (SaveGameData)serializer.Deserialize(stream);
                     stream.Close();
-                    container.Dispose();
                     Sys.HighestLevel = data.MaxLevel;
                     Audio.EffectVolume = data.EffectVolume;
                     Audio.SongVolume = data.SongVolume;
                 }
+                container.Dispose();
             }
             catch
             {

@@ -168,6 +168,8 @@ namespace Reflector_Engine
 
 		public void Play(bool backwards)
 		{
+			// A loop back left over from an earlier backwards play does not carry into this play.
+			if (artificialBackAndForth) loopBack = false;
 			artificialBackAndForth = false;
 			if (!backwards)
 				currentFrame = LoopBack ? FrameX + FrameCount - 1 : FrameX;

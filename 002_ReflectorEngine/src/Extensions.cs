@@ -165,9 +165,7 @@ namespace Reflector_Engine
 
 		public static Vector2 Shake(this Vector2 vector, int min, int max)
 		{
-			// A new Random on each call is seeded from the clock, so calls made very close
-			// together can return the same offset.
-			Random rand = new Random();
+			Random rand = Random.Shared;
 			// One positive offset in [min, max] and one negative offset in [-max-1, -min-1] are
 			// added per axis, so the net shake lies between min-max-1 and max-min-1.
 			vector += new Vector2(rand.Next(min, max + 1), rand.Next(min, max + 1));

@@ -171,12 +171,12 @@ namespace Reflector_Engine
                         for (int i = 0; i < Cell.LayerTiles.Count; i++) Cell.LayerTiles[i] = BR.ReadByte();
                         Cell.Passable = BR.ReadBoolean();
                     }
-                // Any read failure, such as a truncated file, jumps to the catch. That empties the
-                // map and skips the camera reset.
+                // Any read failure, such as a truncated file, jumps to the catch. That closes the
+                // file, empties the map and skips the camera reset.
                 BR.Close();
                 Camera.ResetWorldRectangle();
             }
-            catch { ClearMap(); }
+            catch { fileStream.Close(); ClearMap(); }
         }
 
         /// <summary>
