@@ -7,7 +7,7 @@ namespace WriteMaps
 {
     /// <summary>
     /// Writes the game's two maps with the engine's map calls, into the folder given (the game's
-    /// Content/Maps): dotnet run --project examples/WriteMaps -- 001_Reflector/Content/Maps
+    /// Content/Maps): dotnet run --project examples/WriteMaps -- Reflector/Content/Maps
     /// </summary>
     static class Program
     {
