@@ -198,18 +198,18 @@ namespace Reflector_Engine
         }
 
         /// <summary>
-        /// Checks if a certain object is visible by the camera with a horizontal and verticle offset, to truely make sure it checks objects off screen
+        /// Checks if a certain object is visible by the camera with a horizontal and vertical offset, to truely make sure it checks objects off screen
         /// </summary>
         /// <param name="bounds">The bounds of the object we are trying to determine if is off screen or not</param>
         /// <param name="horizontal">Allows for a horizontal offset</param>
-        /// <param name="verticle">Allows for a verticle offset</param>
-        public static bool ObjectIsVisible(Rectangle bounds, int horizontal, int verticle)
+        /// <param name="vertical">Allows for a vertical offset</param>
+        public static bool ObjectIsVisible(Rectangle bounds, int horizontal, int vertical)
         {
             // A copy is inflated so the caller's rectangle is left untouched.
             Rectangle rectangle = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             // Inflate grows the rectangle by the offset on each side, so objects within that
             // margin outside the view still count as visible.
-            rectangle.Inflate(horizontal, verticle);
+            rectangle.Inflate(horizontal, vertical);
             return ObjectIsVisible(rectangle);
         }
         /// <summary>

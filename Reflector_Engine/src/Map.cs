@@ -37,10 +37,10 @@ namespace Reflector_Engine
             // Each path is split on '/' and part 2 is taken as the file name, so this expects
             // paths shaped like "Content/Maps/12.MAP". That path gives "12" once the ".MAP" suffix
             // is cut off.
-            Directory.GetFiles(Content.RootDirectory + "/Maps/", "*.MAP").ForEach(Map => Maps.Add(Map.Split('/')[2].Substring(0, Map.Split('/')[2].Length - ".MAP".Length)));
+            Directory.GetFiles(Content.RootDirectory + "/Maps/", "*.MAP").ForEach(path => Maps.Add(path.Split('/')[2].Substring(0, path.Split('/')[2].Length - ".MAP".Length)));
             // Outside the editor every map name must parse as an int, or int.Parse throws. Sorting
             // as numbers puts "10" after "9" rather than after "1".
-            if (!EditorMode) { var T = new List<int>(Maps.Select(Map => int.Parse(Map))); T.Sort(); Maps.Clear(); Maps = new List<string>(T.Select(Map => Map.ToString())); }
+            if (!EditorMode) { var numbers = new List<int>(Maps.Select(name => int.Parse(name))); numbers.Sort(); Maps.Clear(); Maps = new List<string>(numbers.Select(number => number.ToString())); }
         }
 
         #region Information Calculation Methods
@@ -295,11 +295,11 @@ namespace Reflector_Engine
                             // Index 0 is the blank tile, but the editor overlays above have
                             // already been drawn for this layer.
                             if (GetTileIndexAtCell(x, y, z) == 0) continue;    // Blank tile in this layer, so don't draw it!
-                            Point S = Level.SelectedTile;
+                            Point selected = Level.SelectedTile;
                             // Outside the editor, layer 0 of the selected cell is drawn at a
                             // quarter opacity and its four direct neighbours at three quarters.
                             // All other tiles are drawn opaque.
-                            spriteBatch.Draw(TileSheet, CellScreenRectangle(x, y), TileSourceRectangle(GetTileIndexAtCell(x, y, z)), EditorMode ? Color.White : (new Point(x, y) == S && z == 0) ? new Color(1f, 1f, 1f, .25f) : ((new Point(x - 1, y) == S || new Point(x + 1, y) == S || new Point(x, y - 1) == S || new Point(x, y + 1) == S) && z == 0) ? new Color(1f, 1f, 1f, .75f) : Color.White, layerDepth);
+                            spriteBatch.Draw(TileSheet, CellScreenRectangle(x, y), TileSourceRectangle(GetTileIndexAtCell(x, y, z)), EditorMode ? Color.White : (new Point(x, y) == selected && z == 0) ? new Color(1f, 1f, 1f, .25f) : ((new Point(x - 1, y) == selected || new Point(x + 1, y) == selected || new Point(x, y - 1) == selected || new Point(x, y + 1) == selected) && z == 0) ? new Color(1f, 1f, 1f, .75f) : Color.White, layerDepth);
                         }
         }
         public static void DrawBackground(SpriteBatch spriteBatch, int background)

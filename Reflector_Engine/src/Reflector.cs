@@ -14,7 +14,7 @@ namespace Reflector_Engine
     {
         private Rotation rotation;
         private Dictionary<Rotation, Animation> animations;
-        private Dictionary<Rotation, Animation> secondAnimations;
+        private Dictionary<Rotation, Animation> flashAnimations;
 
         public Rotation Rotation { get { return rotation; } }
 
@@ -40,17 +40,17 @@ namespace Reflector_Engine
                 animation.Play();
             }
 
-            secondAnimations = new Dictionary<Rotation, Animation>();
+            flashAnimations = new Dictionary<Rotation, Animation>();
             // The flash frames sit in the same rows but start at column 4, to the right of the
             // base loop.
-            secondAnimations.Add(Rotation.DiagonalLeft, new Animation(Sys.Game["Reflector"], 16, 16, 4, 0, 4, true));
-            secondAnimations.Add(Rotation.Vertical, new Animation(Sys.Game["Reflector"], 16, 16, 4, 1, 4, true));
-            secondAnimations.Add(Rotation.DiagonalRight, new Animation(Sys.Game["Reflector"], 16, 16, 4, 2, 4, true));
-            secondAnimations.Add(Rotation.Horizontal, new Animation(Sys.Game["Reflector"], 16, 16, 4, 3, 4, true));
+            flashAnimations.Add(Rotation.DiagonalLeft, new Animation(Sys.Game["Reflector"], 16, 16, 4, 0, 4, true));
+            flashAnimations.Add(Rotation.Vertical, new Animation(Sys.Game["Reflector"], 16, 16, 4, 1, 4, true));
+            flashAnimations.Add(Rotation.DiagonalRight, new Animation(Sys.Game["Reflector"], 16, 16, 4, 2, 4, true));
+            flashAnimations.Add(Rotation.Horizontal, new Animation(Sys.Game["Reflector"], 16, 16, 4, 3, 4, true));
 
             // Flashes run twice as fast as the base loop and do not repeat; they wait here until
             // Impact starts them.
-            foreach (Animation animation in secondAnimations.Values)
+            foreach (Animation animation in flashAnimations.Values)
             {
                 animation.FrameLength = 0.05f;
                 animation.LoopAnimation = false;
@@ -109,7 +109,7 @@ namespace Reflector_Engine
         {
             // Only the flash for the current rotation plays, so turning during a flash switches to
             // another, idle flash.
-            secondAnimations[rotation].Play();
+            flashAnimations[rotation].Play();
 
             Audio.PlayReflector();
         }
@@ -119,7 +119,7 @@ namespace Reflector_Engine
             // Only the current rotation's animations advance; the others stay paused until the
             // reflector turns back to them.
             animations[rotation].Update(gameTime);
-            secondAnimations[rotation].Update(gameTime);
+            flashAnimations[rotation].Update(gameTime);
         }
 
         public void Draw(SpriteBatch spriteBatch)
@@ -127,7 +127,7 @@ namespace Reflector_Engine
             // Both layers share a depth of 0.8875, so their order depends on the call order and
             // the sort mode of the sprite batch.
             spriteBatch.Draw(animations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), animations[rotation].FrameRectangle, Color.White, 0.8875f);
-            spriteBatch.Draw(secondAnimations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), secondAnimations[rotation].FrameRectangle, Color.White, 0.8875f);
+            spriteBatch.Draw(flashAnimations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), flashAnimations[rotation].FrameRectangle, Color.White, 0.8875f);
         }
     }
 }
