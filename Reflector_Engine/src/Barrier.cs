@@ -73,9 +73,9 @@ namespace Reflector_Engine
             }
             // Draw the animation frame at our given position (in world coordinates)
             if (!vertical)
-                spriteBatch.Draw(Sys.Game["Barrier"], Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), frameRectangle, Color.White, 0.95f);
+                spriteBatch.Draw(Sys.Game["Barrier"], Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, Map.TileWidth, Map.TileHeight)), frameRectangle, Color.White, 0.95f);
             else
-                spriteBatch.Draw(Sys.Game["Barrier"], Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth + 16, (tile.Y+1) * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), frameRectangle, Color.White, (float)Math.PI/2, new Vector2(16, 8), SpriteEffects.None, 0.95f);
+                spriteBatch.Draw(Sys.Game["Barrier"], Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth + 16, (tile.Y+1) * Map.TileHeight, Map.TileWidth, Map.TileHeight)), frameRectangle, Color.White, MathHelper.PiOver2, new Vector2(16, 8), SpriteEffects.None, 0.95f);
         }
     }
 }

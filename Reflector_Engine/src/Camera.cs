@@ -173,8 +173,8 @@ namespace Reflector_Engine
             // The viewport covers the window size divided by zoom: at 50% a 1280 wide window shows
             // 2560 world pixels, at 200% it shows 640. Ceiling keeps a fractional edge from being
             // cut off.
-            ViewPortWidth = (int)Math.Ceiling((float)(Camera.OriginalWidth / Camera.CurrentZoom));
-            ViewPortHeight = (int)Math.Ceiling((float)(Camera.OriginalHeight / Camera.CurrentZoom));
+            ViewPortWidth = (int)Math.Ceiling(Camera.OriginalWidth / Camera.CurrentZoom);
+            ViewPortHeight = (int)Math.Ceiling(Camera.OriginalHeight / Camera.CurrentZoom);
         }
 
         /// <summary>
@@ -205,12 +205,10 @@ namespace Reflector_Engine
         /// <param name="vertical">Allows for a vertical offset</param>
         public static bool ObjectIsVisible(Rectangle bounds, int horizontal, int vertical)
         {
-            // A copy is inflated so the caller's rectangle is left untouched.
-            Rectangle rectangle = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             // Inflate grows the rectangle by the offset on each side, so objects within that
             // margin outside the view still count as visible.
-            rectangle.Inflate(horizontal, vertical);
-            return ObjectIsVisible(rectangle);
+            bounds.Inflate(horizontal, vertical);
+            return ObjectIsVisible(bounds);
         }
         /// <summary>
         /// Converts a world position to screen position

@@ -70,10 +70,10 @@ namespace Reflector_Engine
 		{
 			// Each edge is a strip Sys.Thick wide laid inside the rectangle, so the outer size
 			// stays rect's size. All four strips are drawn at depth -0.05.
-			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Top, rect.Width, (int)Sys.Thick), borderColor, -0.05f);
-			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Bottom - Sys.Thick, rect.Width, (int)Sys.Thick), borderColor, -0.05f);
-			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Top, (int)Sys.Thick, rect.Height), borderColor, -0.05f);
-			spriteBatch.DrawRectangle(new Rectangle(rect.Right - Sys.Thick, rect.Top, (int)Sys.Thick, rect.Height), borderColor, -0.05f);
+			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Top, rect.Width, Sys.Thick), borderColor, -0.05f);
+			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Bottom - Sys.Thick, rect.Width, Sys.Thick), borderColor, -0.05f);
+			spriteBatch.DrawRectangle(new Rectangle(rect.Left, rect.Top, Sys.Thick, rect.Height), borderColor, -0.05f);
+			spriteBatch.DrawRectangle(new Rectangle(rect.Right - Sys.Thick, rect.Top, Sys.Thick, rect.Height), borderColor, -0.05f);
 		}
 
 		public static void DrawBox(this SpriteBatch spriteBatch, int x, int y, int width, int height, Color borderColor)
@@ -194,8 +194,7 @@ namespace Reflector_Engine
 		#region ICollection
 		public static void Add<T>(this ICollection<T> list, params T[] items)
 		{
-			T[] Items = items;
-			Items.ForEach(Item => list.Add(Item));
+			items.ForEach(Item => list.Add(Item));
 		}
 
 		public static void Add<T>(this ICollection<T> list, ICollection<T> items)

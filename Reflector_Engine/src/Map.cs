@@ -188,7 +188,7 @@ namespace Reflector_Engine
         /// The layer is clamped to 0..Layers-1, so with 3 layers a request for layer 5 clears layer
         /// 2. Zero is the blank tile that Draw skips.
         /// </summary>
-        public static void RemoveLayer(int layer) { layer = (int)MathHelper.Clamp(layer, 0, Layers - 1); MapCells.ForEach(Cells => Cells.ForEach(Cell => Cell.LayerTiles[layer] = 0)); }
+        public static void RemoveLayer(int layer) { layer = MathHelper.Clamp(layer, 0, Layers - 1); MapCells.ForEach(Cells => Cells.ForEach(Cell => Cell.LayerTiles[layer] = 0)); }
         
         // Shift every tile index at or above start by change. Byte wraparound allows shifting down as well.
         private static void ChangeTiles(byte start, byte change)

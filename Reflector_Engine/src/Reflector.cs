@@ -126,8 +126,8 @@ namespace Reflector_Engine
         {
             // Both layers share a depth of 0.8875, so their order depends on the call order and
             // the sort mode of the sprite batch.
-            spriteBatch.Draw(animations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), animations[rotation].FrameRectangle, Color.White, 0.8875f);
-            spriteBatch.Draw(flashAnimations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, (int)Map.TileWidth, (int)Map.TileHeight)), flashAnimations[rotation].FrameRectangle, Color.White, 0.8875f);
+            spriteBatch.Draw(animations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, Map.TileWidth, Map.TileHeight)), animations[rotation].FrameRectangle, Color.White, 0.8875f);
+            spriteBatch.Draw(flashAnimations[rotation].Texture, Camera.WorldToScreen(new Rectangle(tile.X * Map.TileWidth, tile.Y * Map.TileHeight, Map.TileWidth, Map.TileHeight)), flashAnimations[rotation].FrameRectangle, Color.White, 0.8875f);
         }
     }
 }
